@@ -1,0 +1,13 @@
+using System;
+using System.Web.UI;
+using guandongren;
+
+public class _Default : Page
+{
+    private Main make_htm = new Main();
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        Response.Write(((MakeHtml)make_htm).Get_html(Server.MapPath("template/index.html")));
+    }
+}

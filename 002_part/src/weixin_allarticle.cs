@@ -1,0 +1,25 @@
+using System;
+using System.Web.UI;
+using guandongren;
+
+public class weixin_allarticle : Page
+{
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        Main main = new Main();
+        string pageParam = Request.Params["page"];
+        string where = "1=1";
+        int page = 1;
+        if (pageParam != "" && pageParam != null)
+        {
+            try
+            {
+                page = Convert.ToInt32(pageParam);
+            }
+            catch
+            {
+            }
+        }
+        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_allarticle.aspx?page="));
+    }
+}

@@ -1,0 +1,11 @@
+using System.Web;
+
+namespace WeiXinAPI
+{
+    public enum MessageDirection
+    {
+        Send = 0,
+        Reply = 1
+    }
+
+}
