@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Web.UI;
-using guandongren;
+using belnovel;
 
 public class Search : Page
 {

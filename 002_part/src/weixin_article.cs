@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Web.UI;
-using guandongren;
+using belnovel;
 
 public class weixin_article : Page
 {

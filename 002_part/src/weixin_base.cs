@@ -1,6 +1,6 @@
 using System;
 using System.Web.UI;
-using guandongren;
+using belnovel;
 
 public class weixin_base : Page
 {

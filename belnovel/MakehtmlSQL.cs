@@ -1,0 +1,80 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+
+namespace belnovel
+{
+    /// <summary>
+    /// 数据库访问：连接由设置 Data_type（数据提供程序）和 Data_value（连接字符串）决定
+    /// </summary>
+    public class MakehtmlSQL
+    {
+        private static DbCommand Command(DbConnection connection, string sql, SqlParameter[] parameters)
+        {
+            DbCommand command = connection.CreateCommand();
+            command.CommandText = sql;
+            foreach (SqlParameter parameter in parameters ?? new SqlParameter[0])
+            {
+                DbParameter copy = command.CreateParameter();
+                copy.ParameterName = parameter.ParameterName;
+                copy.Value = parameter.Value ?? DBNull.Value;
+                command.Parameters.Add(copy);
+            }
+            return command;
+        }
+
+        private static DbConnection Open()
+        {
+            DbProviderFactory factory = DbProviderFactories.GetFactory(Main.Data_type);
+            DbConnection connection = factory.CreateConnection();
+            connection.ConnectionString = Main.Data_value;
+            connection.Open();
+            return connection;
+        }
+
+        public static DataSet GetList(string sql)
+        {
+            return GetList(sql, null);
+        }
+
+        public static DataSet GetList(string sql, SqlParameter[] parameters)
+        {
+            using (DbConnection connection = Open())
+            {
+                DbDataAdapter adapter = DbProviderFactories.GetFactory(Main.Data_type).CreateDataAdapter();
+                adapter.SelectCommand = Command(connection, sql, parameters);
+                DataSet set = new DataSet();
+                adapter.Fill(set);
+                return set;
+            }
+        }
+
+        public static DataSet Query(string sql)
+        {
+            return GetList(sql, null);
+        }
+
+        public static object Query_object(string sql)
+        {
+            using (DbConnection connection = Open())
+            {
+                object value = Command(connection, sql, null).ExecuteScalar();
+                return value == DBNull.Value ? null : value;
+            }
+        }
+
+        public static int ExecuteSql(string sql)
+        {
+            return ExecuteSql(sql, null);
+        }
+
+        public static int ExecuteSql(string sql, SqlParameter[] parameters)
+        {
+            using (DbConnection connection = Open())
+            {
+                return Command(connection, sql, parameters).ExecuteNonQuery();
+            }
+        }
+    }
+}

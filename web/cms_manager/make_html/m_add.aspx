@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="cms_manager_make_html_M_add" %>
