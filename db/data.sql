@@ -6,14 +6,16 @@ insert into g_company (c_name, c_code, c_openid, c_des, c_classid, c_add, c_hot,
  ('云端互联', 'yunduan_net', 'oC002', '互联网行业观察', 3, '上海市浦东新区', 0, 5, '/UploadFiles/sample.png'),
  ('数码前沿', 'shuma_qianyan', 'oC003', '数码产品评测', 4, '深圳市南山区', 1, 0, '/UploadFiles/sample.png'),
  ('美食日记', 'meishi_riji', 'oC004', '家常菜和美食故事', 5, '广州市天河区', 0, 2, '/UploadFiles/sample.png'),
- ('生活小站', 'shenghuo_zhan', null, '没有公众号的生活网站', 2, '北京市朝阳区', 0, 0, null);
+ ('生活小站', 'shenghuo_zhan', null, '没有公众号的生活网站', 2, '北京市朝阳区', 0, 0, null),
+ ('科技早报', 'keji_zaobao', 'oC006', '每天早上的科技新闻', 1, '杭州市西湖区', 0, 3, '/UploadFiles/sample.png'),
+ ('互联科技', 'hulian_keji', 'oC007', '互联网产品和技术', 3, '上海市徐汇区', 1, 1, '/UploadFiles/sample.png');
 insert into g_article (a_title, a_code, a_link, a_content, a_hot) values
  ('人工智能的新进展', 'oC001', '', '本地文章：人工智能的新进展正文。', 1),
  ('云计算入门', 'oC002', 'http://127.0.0.1:8090/mp/cloud', '', 0),
  ('手机评测：轻薄与续航', 'oC003', '', '本地文章：手机评测正文。', 1),
  ('红烧肉的做法', 'oC004', 'http://127.0.0.1:8090/mp/hongshaorou', '', 0),
  ('科技周报第一期', 'oC001', '', '本地文章：科技周报正文。', 0);
-insert into g_subject (s_name, s_des) values ('科技专题', '科技相关文章'), ('美食专题', '美食相关文章');
+insert into g_subject (s_name, s_des) values ('科技专题', '科技相关文章'), ('美食专题', '美食相关文章'), ('生活专题', '生活相关文章');
 insert into g_article_subject (s_id, a_title, a_code, a_link, a_content, a_hot) values
  (1, '专题：人工智能十问', 'oC001', '', '专题文章正文一', 1),
  (1, '专题：云上的未来', 'oC002', '', '专题文章正文二', 0),
