@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 
 namespace belnovel
 {
@@ -13,7 +14,7 @@ namespace belnovel
         private static DbCommand Command(DbConnection connection, string sql, SqlParameter[] parameters)
         {
             DbCommand command = connection.CreateCommand();
-            command.CommandText = sql;
+            command.CommandText = Main.Data_type == "System.Data.SqlClient" ? sql : Stand_in(sql);
             foreach (SqlParameter parameter in parameters ?? new SqlParameter[0])
             {
                 DbParameter copy = command.CreateParameter();
@@ -22,6 +23,14 @@ namespace belnovel
                 command.Parameters.Add(copy);
             }
             return command;
+        }
+
+        /// <summary>
+        /// 替身（PostgreSQL）不认紧跟字母的数字（T-SQL 认“1=1and”）：引号外这样的数字后补一个空格
+        /// </summary>
+        private static string Stand_in(string sql)
+        {
+            return Regex.Replace(sql, "'(?:[^']|'')*'|(?<![\\w.])\\d+(?=[A-Za-z_])", m => m.Value.StartsWith("'") ? m.Value : m.Value + " ");
         }
 
         private static DbConnection Open()
