@@ -4,7 +4,7 @@ using System.Xml;
 namespace WeiXinAPI
 {
     /// <summary>
-    /// Event message model. Unlike the other models, it has no MsgId, and EventKey is required.
+    /// Event message model. Unlike the other models, it has no MsgId, and EventKey is read where present.
     /// </summary>
     public class EventSendMessage : Message
     {
@@ -16,7 +16,7 @@ namespace WeiXinAPI
 
         /// <summary>
         /// Returns false on empty input, malformed XML, a non-numeric CreateTime, or a missing
-        /// Event or EventKey. Earlier fields stay assigned.
+        /// Event. Earlier fields stay assigned.
         /// </summary>
         public override bool Parse(string xmlMessageString)
         {
@@ -64,8 +64,7 @@ namespace WeiXinAPI
 
                     // 解析EventKey
                     var EventKey = root.SelectSingleNode("EventKey");
-                    if (EventKey == null) return false;
-                    this.EventKey = EventKey.InnerText;
+                    if (EventKey != null) this.EventKey = EventKey.InnerText;
 
                     return true;
                 }

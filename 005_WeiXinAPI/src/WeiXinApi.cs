@@ -17,7 +17,7 @@ namespace WeiXinAPI
         /// </summary>
         /// <param name="p">要填充的对象</param>
         /// <param name="jsonstr">Json 字符串</param>
-        static public void GetPro(JsonObject p, string jsonstr)
+        static public void GetPro<T>(T p, string jsonstr) where T : JsonObject
         {
             // Error detection is a plain substring test (see IsError), so a reply that merely
             // contains the text "errcode" with a non-zero value lands in the error branch and no
@@ -696,7 +696,7 @@ namespace WeiXinAPI
                 // spaces, or a leading or trailing bracket or brace will be cut or changed.
                 string StrJson = jsonStr.ToString();
                 //去掉头尾符
-                string str = StrJson.Trim(new char[] { '[' }).Trim(new char[] { ']' }).Replace("\r\n", "").Replace(" ", "");
+                string str = StrJson.Trim(new char[] { '[' }).Trim(new char[] { ']' }).Replace(Environment.NewLine, "").Replace(" ", "");
                 str = str.TrimStart(new char[] { '{' });
                 str = str.TrimEnd(new char[] { '}' });
                 // With the outer brackets and braces removed, the objects are separated by "},{".
@@ -814,11 +814,11 @@ namespace WeiXinAPI
                 //原始格式
                 string json = o.ToString().Trim(new char[] { '[' }).Trim(new char[] { ']' }).Trim();
                 // Double quotes are turned into single quotes to give a list such as 'a','b' for
-                // use inside other text. Spaces and CRLF are removed as well.
-                OpenidArrayStr = json.Replace("\"", "'").Replace("\r\n", "").Replace(" ", "");
+                // use inside other text. Spaces and line breaks are removed as well.
+                OpenidArrayStr = json.Replace("\"", "'").Replace(Environment.NewLine, "").Replace(" ", "");
                 //二次处理得到数组形式
 
-                Openids = json.Replace("\"", "").Replace("\r\n", "").Replace(" ", "").Trim().Split(new char[] { ',' });
+                Openids = json.Replace("\"", "").Replace(Environment.NewLine, "").Replace(" ", "").Trim().Split(new char[] { ',' });
             }
 
 
@@ -1061,16 +1061,14 @@ namespace WeiXinAPI
                         json = "{\"filter\":{  \"group_id\":\"" + GroupID + "\"},\"mpvideo\":{   \"media_id\":\"" + MediaId + "\"}, \"msgtype\":\"mpvideo\"}";
                         break;
                 }
+            }
 
                 //视频类素材
                 if (Operation == "getnewvideomedia")
                 {
-                    // This branch is only reached when Operation is both "sendbygroup" and
-                    // "getnewvideomedia", which the enclosing check rules out, so it never runs.
                     json = "{\"media_id\": \"" + MediaId + "\",\"title\": \"" + Title + "\",\"description\": \"" + Description + "\"}";
 
                 }
-            }
             #endregion
              
             return json;

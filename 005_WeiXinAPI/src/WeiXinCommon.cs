@@ -457,6 +457,7 @@ namespace WeiXinAPI
             HttpWebResponse myResponse = HttpWebResponseUtility.CreateGetHttpResponse(sendURL, 30000, "", null);
             StreamReader sr = new StreamReader(myResponse.GetResponseStream());
             string Initial_urlContent = sr.ReadToEnd();
+            myResponse.Close();
             return Initial_urlContent;
         }
 
@@ -472,7 +473,7 @@ namespace WeiXinAPI
 
             string boundary = "---------------------------" + DateTime.Now.Ticks.ToString("x");
 
-            WebRequest req = WebRequest.Create("http://file.api.weixin.qq.com/cgi-bin/media/upload?access_token=" + accesstoken + "&type=" + type);
+            WebRequest req = WebRequest.Create(HttpWebResponseUtility.MapUrl("http://file.api.weixin.qq.com/cgi-bin/media/upload?access_token=" + accesstoken + "&type=" + type));
             req.Method = "POST";
             req.ContentType = "multipart/form-data; boundary=" + boundary;
             StringBuilder sb = new StringBuilder();
@@ -578,7 +579,7 @@ namespace WeiXinAPI
 
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(HttpWebResponseUtility.MapUrl(Url));
 
                 // protocol 权限不够，需要加上这句代码
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls;
@@ -593,6 +594,7 @@ namespace WeiXinAPI
                     string buffer;
                     StreamReader reader = new StreamReader(stream, Encoding.UTF8);
                     buffer = reader.ReadToEnd();
+                    response.Close();
                     return buffer;
                 }
 

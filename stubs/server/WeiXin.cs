@@ -3,6 +3,7 @@
 // /geoconv/v1/. The account, followers and groups come from data/weixin/; tokens, groups, the
 // menu, media and QR tickets live in memory while the program runs; showqrcode answers an issued
 // ticket with data/weixin/qrcode.png. A bad or missing token gets {"errcode":40001,"errmsg":"invalid credential"}.
+using System.Globalization;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -144,13 +145,11 @@ static class WeiXinStub
             case "qrcode/create":
                 string action = (string)r["action_name"];
                 var scene = r["action_info"]?["scene"]?["scene_id"];
-                if ((action != "QR_SCENE" && action != "QR_LIMIT_SCENE") || scene == null || !int.TryParse(scene.ToString(), out int sceneId) || sceneId < 1)
+                if (action != "QR_LIMIT_SCENE" || scene == null || !int.TryParse(scene.ToString(), out int sceneId) || sceneId < 1)
                     return Err(40053, "invalid action info");
                 string ticket = Convert.ToBase64String(Encoding.ASCII.GetBytes(action + ":" + sceneId + ":" + NewId(12)));
                 Tickets.Add(ticket);
-                var qr = new JsonObject { ["ticket"] = ticket, ["url"] = "http://weixin.qq.com/q/" + NewId(12) };
-                if (action == "QR_SCENE") qr["expire_seconds"] = r["expire_seconds"]?.DeepClone() ?? 60;
-                return qr;
+                return new JsonObject { ["ticket"] = ticket, ["url"] = "http://weixin.qq.com/q/" + NewId(12) };
         }
         return Err(48001, "api unauthorized");
     }
@@ -200,8 +199,8 @@ static class WeiXinStub
         foreach (string pair in (coords ?? "").Split(';'))
         {
             var xy = pair.Split(',');
-            if (xy.Length != 2 || !double.TryParse(xy[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double x)
-                || !double.TryParse(xy[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double y))
+            var inv = CultureInfo.InvariantCulture;
+            if (xy.Length != 2 || !double.TryParse(xy[0], NumberStyles.Float, inv, out double x) || !double.TryParse(xy[1], NumberStyles.Float, inv, out double y))
                 return new JsonObject { ["status"] = 24, ["message"] = "coords格式非法" };
             double xPi = Math.PI * 3000.0 / 180.0;
             double z = Math.Sqrt(x * x + y * y) + 0.00002 * Math.Sin(y * xPi);
