@@ -6,4 +6,4 @@ install_packages
 build tests/Backend.Tests/Backend.Tests.csproj
 start_site
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-mono "$runner" "$ROOT/tests/Backend.Tests/bin/Debug/net48/Backend.Tests.dll" -parallel none
+mono "$runner" "$ROOT/tests/Backend.Tests/bin/Debug/net48/Backend.Tests.dll" -parallel none -noshadow
