@@ -71,6 +71,7 @@ static class Pages
     public static void Write(HttpListenerContext context, string type, byte[] body)
     {
         context.Response.ContentType = type;
+        context.Response.ContentLength64 = body.Length;
         context.Response.OutputStream.Write(body);
     }
 }

@@ -212,10 +212,5 @@ static class WeiXinStub
 
     static void Json(HttpListenerContext ctx, JsonNode n) => Write(ctx, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(n.ToJsonString(Opts)));
 
-    static void Write(HttpListenerContext ctx, string contentType, byte[] bytes)
-    {
-        ctx.Response.ContentType = contentType;
-        ctx.Response.ContentLength64 = bytes.Length;
-        ctx.Response.OutputStream.Write(bytes);
-    }
+    static void Write(HttpListenerContext ctx, string contentType, byte[] bytes) => Pages.Write(ctx, contentType, bytes);
 }
