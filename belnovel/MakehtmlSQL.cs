@@ -33,9 +33,8 @@ namespace belnovel
             return Regex.Replace(sql, "'(?:[^']|'')*'|(?<![\\w.])\\d+(?=[A-Za-z_])", m => m.Value.StartsWith("'") ? m.Value : m.Value + " ");
         }
 
-        private static DbConnection Open()
+        private static DbConnection Open(DbProviderFactory factory)
         {
-            DbProviderFactory factory = DbProviderFactories.GetFactory(Main.Data_type);
             DbConnection connection = factory.CreateConnection();
             connection.ConnectionString = Main.Data_value;
             connection.Open();
@@ -49,9 +48,10 @@ namespace belnovel
 
         public static DataSet GetList(string sql, SqlParameter[] parameters)
         {
-            using (DbConnection connection = Open())
+            DbProviderFactory factory = DbProviderFactories.GetFactory(Main.Data_type);
+            using (DbConnection connection = Open(factory))
             {
-                DbDataAdapter adapter = DbProviderFactories.GetFactory(Main.Data_type).CreateDataAdapter();
+                DbDataAdapter adapter = factory.CreateDataAdapter();
                 adapter.SelectCommand = Command(connection, sql, parameters);
                 DataSet set = new DataSet();
                 adapter.Fill(set);
@@ -66,7 +66,7 @@ namespace belnovel
 
         public static object Query_object(string sql)
         {
-            using (DbConnection connection = Open())
+            using (DbConnection connection = Open(DbProviderFactories.GetFactory(Main.Data_type)))
             {
                 object value = Command(connection, sql, null).ExecuteScalar();
                 return value == DBNull.Value ? null : value;
@@ -80,7 +80,7 @@ namespace belnovel
 
         public static int ExecuteSql(string sql, SqlParameter[] parameters)
         {
-            using (DbConnection connection = Open())
+            using (DbConnection connection = Open(DbProviderFactories.GetFactory(Main.Data_type)))
             {
                 return Command(connection, sql, parameters).ExecuteNonQuery();
             }

@@ -74,7 +74,7 @@ namespace Backend.Tests
             Assert.Contains("weixin_allarticle.aspx?page=3", articles);
             string subjects = Site.Get("/weixin_subject.aspx?page=2");
             Assert.Contains("生活专题", subjects);
-            Assert.Contains("weixin_subject.aspx?page=1", Site.Get("/weixin_subject.aspx?page=2"));
+            Assert.Contains("weixin_subject.aspx?page=1", subjects);
             Assert.Contains("subject_article.aspx?id=1", Site.Get("/weixin_subject.aspx"));
         }
 
