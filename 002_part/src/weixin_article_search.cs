@@ -26,6 +26,10 @@ public class weixin_article_search : Page
                 {
                     where = where + " and a_code='" + openId.ToString().Replace("'", "''") + "'";
                 }
+                else
+                {
+                    where = where + " and 1=0";
+                }
             }
         }
         if (!string.IsNullOrEmpty(title))
@@ -43,6 +47,6 @@ public class weixin_article_search : Page
             {
             }
         }
-        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_article_search.aspx?title=" + title + "&class_2=" + classId + "&page="));
+        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_article_search.aspx?title=" + Server.UrlEncode(title) + "&class_2=" + Server.UrlEncode(classId) + "&page="));
     }
 }

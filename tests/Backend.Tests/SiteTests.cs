@@ -45,7 +45,10 @@ namespace Backend.Tests
             Assert.DoesNotContain("美食日记", first);
             string second = Site.Get("/weixin_search.aspx?k=科技&page=2");
             Assert.Contains("互联科技", second);
-            Assert.Contains("weixin_search.aspx?k=科技&page=1", second);
+            Assert.Contains("weixin_search.aspx?k=%e7%a7%91%e6%8a%80&page=1", second);
+            string quoted = Site.Get("/weixin_search.aspx?k=R%26D+%22lab%22&page=2");
+            Assert.Contains("value=\"R&amp;D &quot;lab&quot;\"", quoted);
+            Assert.Contains("weixin_search.aspx?k=R%26D+%22lab%22&page=1", quoted);
         }
 
         [Fact]
@@ -126,6 +129,8 @@ namespace Backend.Tests
             Assert.Contains("红烧肉的做法", byTitle);
             Assert.DoesNotContain("云计算入门", byTitle);
             Assert.Contains("window.history.go(-1)", Site.Get("/weixin_article_search.aspx?class_2=&title="));
+            Assert.DoesNotContain("weixin_article.aspx?id=", Site.Get("/weixin_article_search.aspx?class_2=2"));
+            Assert.Contains("weixin_article_search.aspx?title=R%26D&class_2=&page=1", Site.Get("/weixin_article_search.aspx?title=R%26D&page=2"));
         }
 
         [Fact]
