@@ -30,9 +30,7 @@ namespace WeiXinAPI
                 // No resolver, so external entities and DTDs are not loaded.
                 xmlMessage.XmlResolver = null;
                 xmlMessage.LoadXml(xmlMessageString);
-                // The first child node is used as the root, so the payload must start directly
-                // with the root element.
-                var root = xmlMessage.FirstChild;
+                var root = xmlMessage.DocumentElement;
                 if (root != null)
                 {
                     //解析MsgType
@@ -89,10 +87,9 @@ namespace WeiXinAPI
                                    "<CreateTime>{2}</CreateTime>" + Environment.NewLine +
                                    "<MsgType><![CDATA[{3}]]></MsgType>" + Environment.NewLine +
                                    "<Event><![CDATA[{4}]]></Event>" + Environment.NewLine +
-                                   "<EventKey>{5}</EventKey>" + Environment.NewLine +
+                                   "<EventKey><![CDATA[{5}]]></EventKey>" + Environment.NewLine +
                                    "</xml>";
-            // EventKey is written bare, without CDATA, while Event goes through CData.
-            return string.Format(xmlFormat, CData(ToUserName), CData(FromUserName), CreateTime, CData(MsgType), CData(Event), EventKey);
+            return string.Format(xmlFormat, CData(ToUserName), CData(FromUserName), CreateTime, CData(MsgType), CData(Event), CData(EventKey));
         }
 
         //拆分CDATA结束标记，使文本完整保留在CDATA段内

@@ -26,8 +26,9 @@ namespace WeiXinAPI
             try
             {
                 XmlDocument xDoc = new XmlDocument();
+                xDoc.XmlResolver = null;
                 xDoc.LoadXml(xmlMessageString);
-                XmlNode rootNode = xDoc.FirstChild;
+                XmlNode rootNode = xDoc.DocumentElement;
                 if (rootNode != null)
                 {
                     XmlNode nodelMsgType = rootNode.SelectSingleNode("MsgType");
@@ -87,7 +88,7 @@ namespace WeiXinAPI
             + Environment.NewLine + @"<CreateTime>{2}</CreateTime>"
             + Environment.NewLine + @"<MsgType><![CDATA[{3}]]></MsgType>"
             + Environment.NewLine + @"<Event><![CDATA[{4}]]></Event>"
-            + Environment.NewLine + @"<EventKey>{5}</EventKey>"
+            + Environment.NewLine + @"<EventKey><![CDATA[{5}]]></EventKey>"
             + Environment.NewLine + @"<Ticket>{6}</Ticket>"
             + Environment.NewLine + @"</xml>"), ToUserName, FromUserName, CreateTime, MsgType, Event, EventKey, this.Ticket);
         }

@@ -30,9 +30,7 @@ namespace WeiXinAPI
                 // No resolver, so external entities and DTDs are not loaded.
                 xmlMessage.XmlResolver = null;
                 xmlMessage.LoadXml(xmlMessageString);
-                // The first child node is used as the root, so the payload must start directly
-                // with the root element.
-                var root = xmlMessage.FirstChild;
+                var root = xmlMessage.DocumentElement;
                 if (root != null)
                 {
                     //解析MsgType

@@ -86,7 +86,7 @@ namespace WeiXinAPI
                 var xmlMessage = new XmlDocument();
                 xmlMessage.XmlResolver = null;
                 xmlMessage.LoadXml(xmlMessageString);
-                var root = xmlMessage.FirstChild;
+                var root = xmlMessage.DocumentElement;
                 if (root == null) return false;
 
                 var msgType = root.SelectSingleNode("MsgType");

@@ -46,7 +46,7 @@ namespace WeiXinAPI
                 var xmlMessage = new XmlDocument();
                 xmlMessage.XmlResolver = null;
                 xmlMessage.LoadXml(xmlMessageString);
-                var root = xmlMessage.FirstChild;
+                var root = xmlMessage.DocumentElement;
                 if (root != null)
                 {
                     //解析MsgType

@@ -114,13 +114,12 @@ namespace WeiXinAPI
         }
 
         //获取标准时间戳
-        public double Get_longtime()
+        public long Get_longtime()
         {
-            // Seconds since 1970-01-01, measured with DateTime.Now, with the fractional part kept.
-            // Example: 1.5 seconds after that instant gives 1.5.
+            // Whole seconds since 1970-01-01 UTC.
             DateTime timeStamp = new DateTime(1970, 1, 1);  //得到1970年的时间戳
-            TimeSpan toNow = DateTime.Now.Subtract(timeStamp);
-            double time = toNow.TotalSeconds;
+            TimeSpan toNow = DateTime.UtcNow.Subtract(timeStamp);
+            long time = (long)toNow.TotalSeconds;
             return time;
         }
     }

@@ -1,3 +1,5 @@
+using System.Web;
+
 namespace WeiXinAPI
 {
     /// <summary>
@@ -15,11 +17,11 @@ namespace WeiXinAPI
             {
                 //分组管理接口
                 case "insert":
-                    jsonTemplate = " {\"group\":{\"name\":\"" + GroupName + "\"}}";
+                    jsonTemplate = " {\"group\":{\"name\":\"" + HttpUtility.JavaScriptStringEncode(GroupName) + "\"}}";
                     break;
                 case "update":
                     // GroupID and scene_id are inserted unquoted, as JSON numbers.
-                    jsonTemplate = " {\"group\":{\"id\":" + GroupID + ",\"name\":\"" + GroupName + "\"}}";
+                    jsonTemplate = " {\"group\":{\"id\":" + GroupID + ",\"name\":\"" + HttpUtility.JavaScriptStringEncode(GroupName) + "\"}}";
                     break;
                 case "delete":
                     break;

@@ -26,8 +26,9 @@ namespace WeiXinAPI
             try
             {
                 XmlDocument xDoc = new XmlDocument();
+                xDoc.XmlResolver = null;
                 xDoc.LoadXml(xmlMessageString);
-                XmlNode rootNode = xDoc.FirstChild;
+                XmlNode rootNode = xDoc.DocumentElement;
                 if (rootNode != null)
                 {
                     XmlNode nodelMsgType = rootNode.SelectSingleNode("MsgType");

@@ -881,10 +881,9 @@ namespace WeiXinAPI
             try
             {
                 XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
                 doc.LoadXml(xmlMessageString);
-                // FirstChild must be the root element. An XML declaration or a leading comment
-                // makes it a non-element node, and the lookups below then fail.
-                XmlNode ele = doc.FirstChild;
+                XmlNode ele = doc.DocumentElement;
                 if (ele != null)
                 {
                     XmlNode node = null;
@@ -996,14 +995,13 @@ namespace WeiXinAPI
                     case "news":
                         // ToUserName is inserted without quotes, so it must already be a JSON
                         // array literal, such as the OpenidArrayStr text wrapped in brackets with
-                        // double quotes. Content, Title and Description are not escaped, so a
-                        // quote or backslash in them breaks the JSON.
+                        // double quotes. Content, Title and Description are JSON-escaped.
                         json = "{\"touser\":" + ToUserName + ",\"mpnews\":{\"media_id\":\"" + MediaId + "\"},\"msgtype\":\"mpnews\"}";
                         break;
 
                     //文本消息
                     case "text":
-                        json = " {\"touser\": " + ToUserName + ",\"msgtype\": \"text\",\"text\": {\"content\": \"" + Content + "\"}}";
+                        json = " {\"touser\": " + ToUserName + ",\"msgtype\": \"text\",\"text\": {\"content\": \"" + HttpUtility.JavaScriptStringEncode(Content) + "\"}}";
                         break;
 
                     //语音消息
@@ -1019,7 +1017,7 @@ namespace WeiXinAPI
                     //视频消息
 
                     case "video":
-                        json = " {\"touser\":" + ToUserName + ",\"video\":{\"media_id\":\"" + MediaId + "\",\"title\":\"" + Title + "\",\"description\":\"" + Description + "\"},\"msgtype\":\"video\"}";
+                        json = " {\"touser\":" + ToUserName + ",\"video\":{\"media_id\":\"" + MediaId + "\",\"title\":\"" + HttpUtility.JavaScriptStringEncode(Title) + "\",\"description\":\"" + HttpUtility.JavaScriptStringEncode(Description) + "\"},\"msgtype\":\"video\"}";
 
                         break;
                 }
@@ -1041,7 +1039,7 @@ namespace WeiXinAPI
 
                     //文本消息
                     case "text":
-                        json = "{\"filter\":{   \"group_id\":\"" + GroupID + "\"},\"text\":{   \"content\":\"" + Content + "\"},\"msgtype\":\"text\"}";
+                        json = "{\"filter\":{   \"group_id\":\"" + GroupID + "\"},\"text\":{   \"content\":\"" + HttpUtility.JavaScriptStringEncode(Content) + "\"},\"msgtype\":\"text\"}";
                         break;
                     //语音
 
@@ -1066,7 +1064,7 @@ namespace WeiXinAPI
                 //视频类素材
                 if (Operation == "getnewvideomedia")
                 {
-                    json = "{\"media_id\": \"" + MediaId + "\",\"title\": \"" + Title + "\",\"description\": \"" + Description + "\"}";
+                    json = "{\"media_id\": \"" + MediaId + "\",\"title\": \"" + HttpUtility.JavaScriptStringEncode(Title) + "\",\"description\": \"" + HttpUtility.JavaScriptStringEncode(Description) + "\"}";
 
                 }
             #endregion

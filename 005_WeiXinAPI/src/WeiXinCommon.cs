@@ -166,9 +166,9 @@ namespace WeiXinAPI
                     
               
             }
-            catch (Exception ee)
+            catch (Exception)
             {
-                return ee.Message; ;
+                return string.Empty;
             }
         }
 
@@ -191,7 +191,7 @@ namespace WeiXinAPI
             if (!openobj.IsError)
             {
                 //循环次数
-                int times = Convert.ToInt32(openobj.total) / 1000;
+                int times = (Convert.ToInt32(openobj.total) - 1) / 10000;
                 string next_openid = openobj.next_openid;
                 for (int i = 0; i < times; i++)
                 {
@@ -229,7 +229,7 @@ namespace WeiXinAPI
                 string resource = usergroupobj.SendJson();
                 Ticket ticket = new Ticket();
                 JsonOprate.GetPro<Ticket>(ticket, resource);
-                if (ticket != null)
+                if (!ticket.IsError)
                 {
                     return Get_ticket_img(Filename, ticket.ticket);
                 }
@@ -271,7 +271,8 @@ namespace WeiXinAPI
             string resource = post_send(Url);
             UserDetailsObject userobj = new UserDetailsObject();
             JsonOprate.GetPro<UserDetailsObject>(userobj, resource);
-            userobj.groupid = Get_GroupIDByOpenId(access_token, openid);
+            string groupid = Get_GroupIDByOpenId(access_token, openid);
+            if (int.TryParse(groupid, out int id)) userobj.groupid = groupid;
             return userobj;
         }
 
@@ -587,7 +588,7 @@ namespace WeiXinAPI
                 stream = response.GetResponseStream();
                 if (!response.ContentType.ToLower().StartsWith("text/"))
                 {
-                    SaveBinaryFile(response, FileName);
+                    if (!SaveBinaryFile(response, FileName)) return "文件保存失败";
                 }
                 else
                 {
@@ -722,11 +723,12 @@ namespace WeiXinAPI
         {
             bool Value = true;
             byte[] buffer = new byte[1024];
+            Stream outStream = null;
             try
             {
                 if (File.Exists(FileName))
                     File.Delete(FileName);
-                Stream outStream = File.Create(FileName);
+                outStream = File.Create(FileName);
                 Stream inStream = response.GetResponseStream();
                 int l;
                 do
@@ -741,6 +743,10 @@ namespace WeiXinAPI
             catch
             {
                 Value = false;
+            }
+            finally
+            {
+                if (outStream != null) outStream.Close();
             }
             return Value;
         }
@@ -771,7 +777,7 @@ namespace WeiXinAPI
                 messageobj.x = X;
                 messageobj.y = Y;
             }
-            catch { };
+            catch { messageobj.IsError = true; };
             return messageobj;
         }
 

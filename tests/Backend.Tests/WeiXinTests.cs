@@ -239,11 +239,13 @@ namespace Backend.Tests
         {
             string token = Token();
             string thumb = WeiXinCommon.Get_MediaObject(WeiXinCommon.UploadFile(token, "thumb", TempFile(".jpg", new byte[] { 1, 2, 3 }))).media_id;
-            var news = new NewsMessage { AccessToken = token, thumbMediaId1 = thumb, title1 = "第一篇", description1 = "正文", thumbMediaId3 = thumb, title3 = "第三篇" };
+            var news = new NewsMessage { AccessToken = token, thumbMediaId1 = thumb, title1 = "第一篇", description1 = "<p class=\"lead\">正文\\</p>", thumbMediaId3 = thumb, title3 = "第三篇" };
             MediaObject uploaded = WeiXinCommon.Get_MediaObject(WeiXinCommon.UploadNews(news));
             Assert.Equal("news", uploaded.type);
             Assert.NotEmpty(uploaded.media_id);
-            Assert.Equal(2, ((JArray)JObject.Parse(news.GetJson())["articles"]).Count);
+            JObject json = JObject.Parse(news.GetJson());
+            Assert.Equal(2, ((JArray)json["articles"]).Count);
+            Assert.Equal(news.description1, (string)json["articles"][0]["content"]);
             news.thumbMediaId1 = "unknown";
             Assert.True(WeiXinCommon.Get_MediaObject(WeiXinCommon.UploadNews(news)).IsError);
         }
@@ -253,14 +255,14 @@ namespace Backend.Tests
         {
             string token = Token();
             string ok = "{\"errcode\":0,\"errmsg\":\"ok\"}";
-            Assert.Equal(ok, WeiXinCommon.Send_CustomerServiceMessage(new CustomerServiceMessage { AccessToken = token, ToUserName = User, MsgType = "text", Content = "您好" }));
+            Assert.Equal(ok, WeiXinCommon.Send_CustomerServiceMessage(new CustomerServiceMessage { AccessToken = token, ToUserName = User, MsgType = "text", Content = "您好，\"读者\"" }));
             Assert.Equal(ok, WeiXinCommon.Send_CustomerServiceMessage(new CustomerServiceMessage { AccessToken = token, ToUserName = User, MsgType = "news",
                 Items = new List<MsgItem> { new MsgItem { Title = "标题", Description = "描述", Url = "http://u/1", PicUrl = "http://p/1" } } }));
             Assert.Contains("40003", WeiXinCommon.Send_CustomerServiceMessage(new CustomerServiceMessage { AccessToken = token, ToUserName = "nobody", MsgType = "text", Content = "x" }));
 
             string users = "[\"" + User + "\",\"" + Other + "\"]";
-            Assert.False(JsonOprate.IsError(WeiXinCommon.Send_MassMessageByOpenID(new MassMessage { AccessToken = token, ToUserName = users, MsgType = "text", Content = "群发" })));
-            Assert.False(JsonOprate.IsError(WeiXinCommon.Send_MassMessageByGroup(new MassMessage { AccessToken = token, GroupID = "2", MsgType = "text", Content = "分组群发" })));
+            Assert.False(JsonOprate.IsError(WeiXinCommon.Send_MassMessageByOpenID(new MassMessage { AccessToken = token, ToUserName = users, MsgType = "text", Content = "群发 \"通知\" C:\\" })));
+            Assert.False(JsonOprate.IsError(WeiXinCommon.Send_MassMessageByGroup(new MassMessage { AccessToken = token, GroupID = "2", MsgType = "text", Content = "分组群发 \"通知\"" })));
 
             string video = WeiXinCommon.Get_MediaObject(WeiXinCommon.UploadFile(token, "video", TempFile(".mp4", new byte[] { 0, 0, 0, 24 }))).media_id;
             var mass = new MassMessage { AccessToken = token, ToUserName = users, MsgType = "video", MediaId = video, Title = "视频", Description = "说明" };
