@@ -24,7 +24,7 @@ public partial class g_web : System.Web.UI.Page
         string t = Request.Params["t"];
         string n = Request.Params["n"];
         string p_where = "1=1";
-        Main.limit_manager("1", Request.Cookies["admin"].Value.ToString(), t);
+        Main.limit_manager("1", Request.Cookies["admin"]?.Value, t);
         if (!Main.isNumber(page)) { page = "1"; }   //如果page不是数字则返回第一页
         int page_newstitle = 1;
         if (page != "" && page != null)

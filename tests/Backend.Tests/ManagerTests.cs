@@ -114,6 +114,7 @@ namespace Backend.Tests
         {
             Assert.Equal(Alert("没有权限！"), Site.Get(Model + "g_web.aspx?t=g_company", null, "admin=editor"));
             Assert.Contains("<td>人工智能的新进展</td>", Site.Get(Model + "g_web.aspx?t=g_article", null, "admin=editor"));
+            Assert.Equal(Alert("没有权限！"), Site.Get(Model + "g_web.aspx?t=g_article"));
         }
 
         /// <summary>Posts the form of the settings page back with Submit, one field changed.</summary>
