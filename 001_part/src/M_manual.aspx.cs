@@ -102,6 +102,7 @@ public partial class cms_manager_make_html_M_manual : System.Web.UI.Page
         catch
         {
             HttpContext.Current.Response.Write("生成失败");
+            return;
         }
         HttpContext.Current.Response.Write("ok");
     }
