@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The manager pages (001_part, 004_part) on the started site, from the sample data.</summary>
+    /// <summary>The manager pages (cms_manager/make_html, cms_manager/Model) on the started site, from the sample data.</summary>
     public class ManagerTests
     {
         const string Make = "/cms_manager/make_html/", Model = "/cms_manager/Model/", Admin = "admin=admin";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The public pages (002_part) and the AJAX handlers (003_part) against the sample data.</summary>
+    /// <summary>The public pages and the AJAX handlers (js/) against the sample data.</summary>
     public class SiteTests
     {
         [Theory]
