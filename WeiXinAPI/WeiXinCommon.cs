@@ -139,7 +139,7 @@ namespace WeiXinAPI
         public static void SendReplyMessage(Message message)
         {
             ReplyMessage rmessage = new ReplyMessage();
-            HttpContext.Current.Response.Write(rmessage.send(message).ToString());
+            HttpContext.Current.Response.Write(rmessage.send(message));
         
         }
         /// <summary>

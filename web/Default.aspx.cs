@@ -8,6 +8,6 @@ public class _Default : Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        Response.Write(((MakeHtml)make_htm).Get_html(Server.MapPath("template/index.html")));
+        Response.Write(make_htm.Get_html(Server.MapPath("template/index.html")));
     }
 }

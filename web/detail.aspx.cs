@@ -19,6 +19,6 @@ public class detail : Page
             Response.Redirect("/");
             return;
         }
-        Response.Write(((MakeHtml)make_htm).Get_html(Server.MapPath("template/detail.html"), "[id]", id));
+        Response.Write(make_htm.Get_html(Server.MapPath("template/detail.html"), "[id]", id));
     }
 }

@@ -28,6 +28,6 @@ public class subject_article : Page
             Response.Redirect("/");
             return;
         }
-        Response.Write(((MakeHtml)make_htm).Get_page(Server.MapPath("/Template/subject_detail.html"), "[where]|[id]", where + "|" + id, "", page, "subject_article.aspx?id=" + id + "&page="));
+        Response.Write(make_htm.Get_page(Server.MapPath("/Template/subject_detail.html"), "[where]|[id]", where + "|" + id, "", page, "subject_article.aspx?id=" + id + "&page="));
     }
 }

@@ -20,6 +20,6 @@ public class weixin_allarticle : Page
             {
             }
         }
-        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_allarticle.aspx?page="));
+        Response.Write(main.Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_allarticle.aspx?page="));
     }
 }

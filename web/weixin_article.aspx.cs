@@ -24,7 +24,7 @@ public class weixin_article : Page
                 string link = table.Rows[0]["a_link"].ToString();
                 if (!string.IsNullOrEmpty(link))
                 {
-                    string header = ((MakeHtml)make_htm).Get_html(Server.MapPath("template/get_url.html"));
+                    string header = make_htm.Get_html(Server.MapPath("template/get_url.html"));
                     string html = collection.GetPageUTF8_e(link);
                     string codeImage = "http://www.portal.example/UploadFiles/2310115872871.jpg";
                     object image = MakehtmlSQL.Query_object("select c_codeimg from g_company where c_openid='" + table.Rows[0]["a_code"].ToString().Replace("'", "''") + "'");
@@ -43,7 +43,7 @@ public class weixin_article : Page
                     Response.Write(html);
                     return;
                 }
-                string local = ((MakeHtml)make_htm).Get_html(Server.MapPath("template/localarticle.html"), "[id]", table.Rows[0]["a_id"].ToString());
+                string local = make_htm.Get_html(Server.MapPath("template/localarticle.html"), "[id]", table.Rows[0]["a_id"].ToString());
                 Response.Write(local);
             }
         }

@@ -47,6 +47,6 @@ public class weixin_article_search : Page
             {
             }
         }
-        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_article_search.aspx?title=" + Server.UrlEncode(title) + "&class_2=" + Server.UrlEncode(classId) + "&page="));
+        Response.Write(main.Get_page(Server.MapPath("/Template/all_article.html"), "[where]", where, "", page, "weixin_article_search.aspx?title=" + Server.UrlEncode(title) + "&class_2=" + Server.UrlEncode(classId) + "&page="));
     }
 }

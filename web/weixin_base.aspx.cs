@@ -19,6 +19,6 @@ public class weixin_base : Page
             Response.Redirect("/");
             return;
         }
-        Response.Write(((MakeHtml)make_htm).Get_html(Server.MapPath("template/base.html"), "[id]", id));
+        Response.Write(make_htm.Get_html(Server.MapPath("template/base.html"), "[id]", id));
     }
 }

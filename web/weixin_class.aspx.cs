@@ -36,6 +36,6 @@ public class weixin_class : Page
         {
             where = Main.get_class(id);
         }
-        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/all_class.html"), "[where]|[id]", where + "|" + id, "", page, "weixin_class.aspx?id=" + id + "&page="));
+        Response.Write(main.Get_page(Server.MapPath("/Template/all_class.html"), "[where]|[id]", where + "|" + id, "", page, "weixin_class.aspx?id=" + id + "&page="));
     }
 }

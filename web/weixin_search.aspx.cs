@@ -33,6 +33,6 @@ public class Search : Page
         item.key_word = keyword;
         item.path = Server.MapPath("/");
         thread.Start(item);
-        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/search.html"), "[where]|[k]", where + "|" + Server.HtmlEncode(keyword), "", page, "weixin_search.aspx?k=" + Server.UrlEncode(keyword) + "&page="));
+        Response.Write(main.Get_page(Server.MapPath("/Template/search.html"), "[where]|[k]", where + "|" + Server.HtmlEncode(keyword), "", page, "weixin_search.aspx?k=" + Server.UrlEncode(keyword) + "&page="));
     }
 }

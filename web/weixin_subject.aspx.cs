@@ -20,6 +20,6 @@ public class weixin_subject : Page
             {
             }
         }
-        Response.Write(((MakeHtml)main).Get_page(Server.MapPath("/Template/weixin_subject.html"), "[where]", where, "", page, "weixin_subject.aspx?page="));
+        Response.Write(main.Get_page(Server.MapPath("/Template/weixin_subject.html"), "[where]", where, "", page, "weixin_subject.aspx?page="));
     }
 }

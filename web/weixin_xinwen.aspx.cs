@@ -19,6 +19,6 @@ public class weixin_xinwen : Page
             Response.Redirect("/");
             return;
         }
-        Response.Write(((MakeHtml)make_htm).Get_html(Server.MapPath("template/news.html"), "[id]", id));
+        Response.Write(make_htm.Get_html(Server.MapPath("template/news.html"), "[id]", id));
     }
 }

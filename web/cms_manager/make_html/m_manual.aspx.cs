@@ -55,7 +55,7 @@ public partial class cms_manager_make_html_M_manual : System.Web.UI.Page
                     {
                         if (string.IsNullOrEmpty(myTable.Rows[0][0].ToString()) ||  myTable.Rows[0][0].ToString() == "0")
                         {
-                            ids = strIds[i].ToString();
+                            ids = strIds[i];
                         }
                         else
                         {
@@ -65,7 +65,7 @@ public partial class cms_manager_make_html_M_manual : System.Web.UI.Page
                     }
                     else
                     {
-                        ids = strIds[i].ToString();
+                        ids = strIds[i];
                     }
 
                     string[] strId = ids.Split(',');
