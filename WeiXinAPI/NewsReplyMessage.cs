@@ -102,9 +102,9 @@ namespace WeiXinAPI
 
                                 var url = nodeItem.SelectSingleNode("Url");
                                 if (url == null) return false;
-                                var urlSttr = url.InnerText;
+                                var urlStr = url.InnerText;
 
-                                this.Articles.Add(new Article(titleStr, discriptionStr, picUrlStr, urlSttr));
+                                this.Articles.Add(new Article(titleStr, discriptionStr, picUrlStr, urlStr));
                             }
                         }
                     }

@@ -409,18 +409,16 @@ namespace WeiXinAPI
         /// </summary>
         public string access_token
         {
-            // The backing fields are named _errcode and _errmsg, but they are this class's own
-            // private fields. They do not share storage with the inherited errcode and errmsg.
             get
             {
-                return _errcode;
+                return _access_token;
             }
             set
             {
-                _errcode = value;
+                _access_token = value;
             }
         }
-        private string _errcode;
+        private string _access_token;
 
         /// <summary>
         /// 凭证有效时间，单位：秒
@@ -429,14 +427,14 @@ namespace WeiXinAPI
         {
             get
             {
-                return _errmsg;
+                return _expires_in;
             }
             set
             {
-                _errmsg = value;
+                _expires_in = value;
             }
         }
-        private string _errmsg;
+        private string _expires_in;
 
     }
 

@@ -153,7 +153,7 @@ namespace WeiXinAPI
             try
             {
                 string Url = string.Format("https://api.weixin.qq.com/cgi-bin/token?grant_type=client_credential&appid={0}&secret={1}", @appid, @appsecret);
-                string resource = post_send(Url);
+                string resource = get_send(Url);
                 AccessTokenObject accessobj = new AccessTokenObject();
                 JsonOprate.GetPro<AccessTokenObject>(accessobj, resource);
                 //token = {access_token:ACCESS_TOKEN,expires_in:7200}
@@ -182,7 +182,7 @@ namespace WeiXinAPI
         {
             //https://api.weixin.qq.com/cgi-bin/user/get?access_token=ACCESS_TOKEN&next_openid=NEXT_OPENID 
             string Url = string.Format("https://api.weixin.qq.com/cgi-bin/user/get?access_token={0}", @access_token);
-            string resource = post_send(Url);
+            string resource = get_send(Url);
             List<OpenIdListObject> openobjlist = new List<OpenIdListObject>();
             OpenIdListObject openobj = new OpenIdListObject();
             JsonOprate.GetPro<OpenIdListObject>(openobj, resource);
@@ -253,7 +253,7 @@ namespace WeiXinAPI
         {
             string Url = string.Format("https://api.weixin.qq.com/cgi-bin/user/get?access_token={0}&next_openid={1}", @access_token, @next_openid);
 
-            string resource = post_send(Url);
+            string resource = get_send(Url);
             OpenIdListObject openobj = new OpenIdListObject();
             JsonOprate.GetPro<OpenIdListObject>(openobj, resource);
             return openobj;
@@ -268,7 +268,7 @@ namespace WeiXinAPI
         {
             string Url = string.Format("https://api.weixin.qq.com/cgi-bin/user/info?access_token={0}&openid={1}&lang=zh_CN", @access_token, @openid);
 
-            string resource = post_send(Url);
+            string resource = get_send(Url);
             UserDetailsObject userobj = new UserDetailsObject();
             JsonOprate.GetPro<UserDetailsObject>(userobj, resource);
             string groupid = Get_GroupIDByOpenId(access_token, openid);
@@ -285,9 +285,9 @@ namespace WeiXinAPI
             string resource = string.Empty;
             if (!string.IsNullOrEmpty(access_token))
             {
-                MenuMessage usergroupobj = new MenuMessage(jsonstr);
-                usergroupobj.PostUrl = " https://api.weixin.qq.com/cgi-bin/menu/create?access_token=" + access_token;
-                resource = usergroupobj.SendJson();
+                MenuMessage menu = new MenuMessage(jsonstr);
+                menu.PostUrl = " https://api.weixin.qq.com/cgi-bin/menu/create?access_token=" + access_token;
+                resource = menu.SendJson();
                 return JsonOprate.GetValue("errmsg", resource);
             }
             return "AccessToken 不能为空";
@@ -300,7 +300,7 @@ namespace WeiXinAPI
         public static string DeleteWeixinMenu(string access_token)
         {
             string Url = string.Format("https://api.weixin.qq.com/cgi-bin/menu/delete?access_token={0}", @access_token);
-            string resource = post_send(Url);
+            string resource = get_send(Url);
             return JsonOprate.GetValue("errmsg", resource);
         }
 
@@ -311,7 +311,7 @@ namespace WeiXinAPI
         public static string Get_WeixinMenu(string access_token)
         {
             string Url = string.Format("https://api.weixin.qq.com/cgi-bin/menu/get?access_token={0}", @access_token);
-            string resource = post_send(Url);
+            string resource = get_send(Url);
 
             return resource;
         }
@@ -348,7 +348,7 @@ namespace WeiXinAPI
         {
             //获取所有分组{  "groups": [    {      "id": 0,      "name": "未分组",      "count": 72596    },    {      "id": 1,      "name": "黑名单",      "count": 36    }  ]}      
             string Url = string.Format("https://api.weixin.qq.com/cgi-bin/groups/get?access_token={0}", @access_token);
-            string resource = post_send(Url);
+            string resource = get_send(Url);
             UserGroupObject usergroupobj = new UserGroupObject();
             JsonOprate.GetPro<UserGroupObject>(usergroupobj, resource);
             return usergroupobj;
@@ -453,7 +453,7 @@ namespace WeiXinAPI
         /// </summary>
         /// <param name="sendURL">请求的地址</param>
         /// <returns></returns>
-        private static string post_send(string sendURL)
+        private static string get_send(string sendURL)
         {
             HttpWebResponse myResponse = HttpWebResponseUtility.CreateGetHttpResponse(sendURL, 30000, "", null);
             StreamReader sr = new StreamReader(myResponse.GetResponseStream());
@@ -657,7 +657,7 @@ namespace WeiXinAPI
                 //群发视频消息本质上和群发其他消息一样，需要调用两次接口：1. 调用素材管理接口上传视频获取mediaid，2. 使用群发接口向用户发送消息。
                 if (m.MsgType == "video")
                 {
-                    m.MediaId = Get_VodeoMedia(m);
+                    m.MediaId = Get_VideoMedia(m);
                 }
                 m.Operation = "sendbyopenid";
                 m.PostUrl = "https://api.weixin.qq.com/cgi-bin/message/mass/send?access_token=" + m.AccessToken;
@@ -689,7 +689,7 @@ namespace WeiXinAPI
                 //群发视频消息本质上和群发其他消息一样，需要调用两次接口：1. 调用素材管理接口上传视频获取mediaid，2. 使用群发接口向用户发送消息。
                 if (m.MsgType == "video")
                 {
-                    m.MediaId = Get_VodeoMedia(m);
+                    m.MediaId = Get_VideoMedia(m);
                 }
                 m.Operation = "sendbygroup";
                 m.PostUrl = "https://api.weixin.qq.com/cgi-bin/message/mass/sendall?access_token=" + m.AccessToken;
@@ -702,7 +702,7 @@ namespace WeiXinAPI
         /// </summary>
         /// <param name="m"></param>
         /// <returns></returns>
-        private static string Get_VodeoMedia(MassMessage m)
+        private static string Get_VideoMedia(MassMessage m)
         {
             string resource = string.Empty;
 
@@ -763,7 +763,7 @@ namespace WeiXinAPI
             //	http://api.map.baidu.com/geoconv/v1/?coords=114.21892734521,29.575429778924&from=1&to=5&ak=YOUR_AK
             string Url = string.Format("http://api.map.baidu.com/geoconv/v1/?coords={0},{1}&from=3&to=5&ak={2}", @Longitude, @Latitude, ak);
 
-            string resource = post_send(Url);
+            string resource = get_send(Url);
             UserMessageObject messageobj = new UserMessageObject();
             try
             {
