@@ -692,9 +692,8 @@ namespace WeiXinAPI
             {
                 // The text is split by hand rather than parsed. Any group name containing "},{",
                 // spaces, or a leading or trailing bracket or brace will be cut or changed.
-                string StrJson = jsonStr.ToString();
                 //去掉头尾符
-                string str = StrJson.Trim(new char[] { '[' }).Trim(new char[] { ']' }).Replace(Environment.NewLine, "").Replace(" ", "");
+                string str = jsonStr.Trim(new char[] { '[' }).Trim(new char[] { ']' }).Replace(Environment.NewLine, "").Replace(" ", "");
                 str = str.TrimStart(new char[] { '{' });
                 str = str.TrimEnd(new char[] { '}' });
                 // With the outer brackets and braces removed, the objects are separated by "},{".
@@ -702,13 +701,13 @@ namespace WeiXinAPI
                 string[] results = System.Text.RegularExpressions.Regex.Split(str, "},{",  System.Text.RegularExpressions.RegexOptions.IgnorePatternWhitespace);
                 UserGroup item = null;
                 list = new List<UserGroup>();
-                foreach (string JsonStr in results)
+                foreach (string part in results)
                 {
                     item = new UserGroup();
                     // Each part is wrapped back into braces so it can be parsed as one object. An
                     // empty array gives one empty part, which produces a single UserGroup with no
                     // fields set.
-                    JsonOprate.GetPro(item, "{ " + JsonStr + " }");
+                    JsonOprate.GetPro(item, "{ " + part + " }");
                     list.Add(item);
                 }
             }

@@ -272,7 +272,7 @@ namespace WeiXinAPI
             UserDetailsObject userobj = new UserDetailsObject();
             JsonOprate.GetPro<UserDetailsObject>(userobj, resource);
             string groupid = Get_GroupIDByOpenId(access_token, openid);
-            if (int.TryParse(groupid, out int id)) userobj.groupid = groupid;
+            if (int.TryParse(groupid, out _)) userobj.groupid = groupid;
             return userobj;
         }
 
@@ -443,7 +443,7 @@ namespace WeiXinAPI
         /// <returns></returns>
         public static string Get_Media(string access_token, string media_id, string FileName)
         {
-            string Url = string.Format("http://file.api.weixin.qq.com/cgi-bin/media/get?access_token={0}&media_id={1}", @access_token, @media_id); ;
+            string Url = string.Format("http://file.api.weixin.qq.com/cgi-bin/media/get?access_token={0}&media_id={1}", @access_token, @media_id);
 
             return SaveFileFromUrl(FileName, Url);
         }
@@ -777,7 +777,7 @@ namespace WeiXinAPI
                 messageobj.x = X;
                 messageobj.y = Y;
             }
-            catch { messageobj.IsError = true; };
+            catch { messageobj.IsError = true; }
             return messageobj;
         }
 

@@ -43,8 +43,7 @@ public class weixin_article : Page
                     Response.Write(html);
                     return;
                 }
-                string local = make_htm.Get_html(Server.MapPath("template/localarticle.html"), "[id]", table.Rows[0]["a_id"].ToString());
-                Response.Write(local);
+                Response.Write(make_htm.Get_html(Server.MapPath("template/localarticle.html"), "[id]", table.Rows[0]["a_id"].ToString()));
             }
         }
     }

@@ -27,8 +27,7 @@ public class Search : Page
             }
         }
         where = "c_name like '%" + (keyword ?? "").Replace("'", "''") + "%'";
-        ParameterizedThreadStart start = new ParameterizedThreadStart(collection.get_collection);
-        Thread thread = new Thread(start);
+        Thread thread = new Thread(collection.get_collection);
         collection.Itemclass item = new collection.Itemclass();
         item.key_word = keyword;
         item.path = Server.MapPath("/");
